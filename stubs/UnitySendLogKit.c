@@ -18,7 +18,8 @@ void SendLogKit_Initialize(const char *appName, const char *envName, const char 
 void SendLogKit_PostLog(const char *data, const char *tag, int logLevel)
 {
     /* serverURL is http://host[:port][/path] */
-    const char *authority = strstr(url, "://") ? strstr(url, "://") + 3 : url;
+    const char *scheme = strstr(url, "://");
+    const char *authority = scheme ? scheme + 3 : url;
     const char *path = strchr(authority, '/');
     int length = path ? (int)(path - authority) : (int)strlen(authority);
     char host[256], *port;
