@@ -6,12 +6,12 @@ using UnityEngine;
 namespace brameren.SendLog
 {
 
+    /// <summary>
+    /// The numeric values cross to native code as int, so reordering members changes what the
+    /// plugin receives.
+    /// </summary>
     public enum LOGLEVEL
     {
-        /// <summary>
-        /// The numeric values cross to native code as int, so reordering members changes what the
-        /// plugin receives.
-        /// </summary>
         DEBUG = 0,
         INFO,
         WARNING,
